@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.FPlot
             /// <summary>
             /// In device coordinates this one is parallel to X.
             /// </summary>
-            Horiz,
+            Horz,
 
             /// <summary>
             /// In device coordinates this one is parallel to Y.

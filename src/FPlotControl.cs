@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.FPlot
 			m_ps = new PlotSheet(new Vector2(100, 100), m_scaler, m_driver, false);
 			m_bDuringUpdate = false;
 
-			m_aX = new PlotAxis(new PlotAxisConfig(PlotAxisConfig.EType.Horiz), new Vector2(0, 0), 1, m_driver);
+			m_aX = new PlotAxis(new PlotAxisConfig(PlotAxisConfig.EType.Horz), new Vector2(0, 0), 1, m_driver);
 			m_aYCommon = new PlotAxis(new PlotAxisConfig(PlotAxisConfig.EType.Vert), new Vector2(0, 0), 1, m_driver);
 			m_aYs = new List<PlotAxis>();
 			m_plotConfigs = new List<PlotConfig>();
@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.FPlot
 			}
 		}
 
-		// (MixedToSingle equals MultiToSingle)
+		// (MixedToSingle goes through MixedToMulti to MultiToSingle)
 		private void MultiToSingleChannel()
 		{
 			// old content: Several diagrams, one for each channel.
@@ -228,6 +228,7 @@ namespace PELTELOR.ElreVia.FPlot
 
 		private void MixedToSingleChannel()
 		{
+			MixedToMultiChannel();
 			MultiToSingleChannel();
 		}
 
@@ -251,11 +252,23 @@ namespace PELTELOR.ElreVia.FPlot
 			m_ps.RemoveAllAxes();
 			m_ps.AddAxis(m_aX);
 
+			foreach (PlotAxis aOld in m_aYs)
+			{
+				aOld.Dispose();
+			}
+			m_aYs.Clear();
+			m_plotConfigs.Clear();
+			m_plotDiagConfigs.Clear();
+
 			// build new axes and plots from extracted plot configs and axis configs
 			foreach (var t in a)
 			{
-				m_ps.AddAxis(t.Item2);
-				PlotDiagram pdNew = new PlotDiagram(t.Item3, m_aX, t.Item2, m_driver, false);
+				PlotAxis aNew = new PlotAxis(t.Item2.Config, new Vector2(0.0, 0.0), 1.0, m_driver);
+				m_aYs.Add(aNew);
+				m_plotConfigs.Add(t.Item1);
+				m_plotDiagConfigs.Add(t.Item3);
+				m_ps.AddAxis(aNew);
+				PlotDiagram pdNew = new PlotDiagram(t.Item3, m_aX, aNew, m_driver, false);
 				pdNew.AddPlot(t.Item1);
 				m_ps.AddDiagram(pdNew);
 			}

@@ -106,7 +106,7 @@ namespace PELTELOR.ElreVia.FPlot
     public const double MIN_DIST = 4;
   }
 
-  delegate void Proc();
+  public delegate void Proc();
 
   public delegate String TValueToStr(double dT, double dTickDist);
 }

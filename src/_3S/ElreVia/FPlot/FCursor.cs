@@ -2,9 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 
-using _3S.ElreVia.Utilities;
-
-namespace _3S.ElreVia.FPlot
+namespace PELTELOR.ElreVia.FPlot
 {
   /// <summary>
   /// Markierung in der Darstellung
@@ -14,7 +12,7 @@ namespace _3S.ElreVia.FPlot
     internal const int ARROW_SIZE = 8; // Pfeil der Cursormarkierung
 
     //============================================================================
-    public FCursor(int iXCoordinate, PlotAxis aX, Proc0 redraw)
+    public FCursor(int iXCoordinate, PlotAxis aX, Proc redraw)
     {
       Debug.Assert(aX != null && redraw != null );
 
@@ -111,7 +109,7 @@ namespace _3S.ElreVia.FPlot
     //---<Draw>---------------------------------------------------------------------
     public void Draw( IDrawContext ctx, IPen pen )
     {
-      pen.Dashing = InDrag ? EDashing.Medium : EDashing.None;
+      pen.Dashing = InDrag ? EDashing.Dash : EDashing.Solid;
       // Line starts below the triangle tip and runs down to the axis.
       ctx.DrawLine( pen, new Vector2( GetXCoord(), ARROW_SIZE), new Vector2( GetXCoord(), m_aX.Pos.y ) );
       
@@ -135,7 +133,7 @@ namespace _3S.ElreVia.FPlot
     //---<Members>------------------------------------------------------------------
     private PlotAxis m_aX; // X-Achse, auf der sich die Markierung befindet
     private int m_iXCoordinate; // X-Koordinate der Markierung
-    private Proc0 m_redraw; // das Zeichnen anstossen
+    private Proc m_redraw; // das Zeichnen anstossen
 
     private bool m_bInDrag; // Cursor wird mit der Maus verschoben
     private bool m_bSelected; // dieser Cursor ist umgebender Grafik ausgewählt
