@@ -42,17 +42,13 @@ namespace PELTELOR.ElreVia.FPlot
                     System.Drawing.Imaging.PixelFormat.Format32bppArgb,
                         pinnedArray.AddrOfPinnedObject());
 
-                System.Drawing.Drawing2D.CompositingMode old = g.CompositingMode;
-                // SourceCopy writes each pixel's alpha as is instead of blending it over what g
-                // already shows.
-                g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
-
+                // The pixels are drawn over what g shows: Mono's double buffer loses the whole
+                // paint when the image is drawn with CompositingMode.SourceCopy.
                 System.Drawing.Drawing2D.SmoothingMode oldSmooth = g.SmoothingMode;
                 g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
 
                 g.DrawImageUnscaled(bm, 0, 0);
 
-                g.CompositingMode = old;
                 g.SmoothingMode = oldSmooth;               
             }
             finally
