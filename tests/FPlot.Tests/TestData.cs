@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.FPlot;
@@ -50,14 +51,60 @@ namespace FPlot.Tests
         }
     }
 
+    /// <summary>
+    /// A draw context of the tests that records lines, fills and texts instead of drawing them.
+    /// </summary>
+    class RecordingContext : IDrawContext
+    {
+        public List<Tuple<Color, Vector2, Vector2>> lines = new List<Tuple<Color, Vector2, Vector2>>();
+        public List<Tuple<Color, Vector2[]>> polys = new List<Tuple<Color, Vector2[]>>();
+        public List<string> texts = new List<string>();
+        private Rect m_rClip = new Rect(new Vector2(-1e6, -1e6), new Vector2(2e6, 2e6));
+
+        public void Clear(Color col) { }
+        public void DrawLine(IPen pen, Vector2 src, Vector2 dst) { lines.Add(Tuple.Create(pen.Color, src, dst)); }
+        public Vector2 GetTextSize(string stText, IFont font) { return new Vector2(10, 10); }
+        public void DrawText(string stText, Vector2 p, IFont font, IBrush brush) { texts.Add(stText); }
+        public void FillRect(IBrush brush, Rect r) { }
+        public void FillPoly(IBrush brush, IList<Vector2> points) { polys.Add(Tuple.Create(brush.Color, new List<Vector2>(points).ToArray())); }
+        public void DrawPoly(IPen pen, IList<Vector2> points) { }
+        public void SetClipRect(Rect rClip) { m_rClip = rClip; }
+        public Rect GetClipRect() { return m_rClip; }
+        public void Dispose() { }
+    }
+
     static class TestData
     {
         public static readonly WarningLimit Off = new WarningLimit(false, 0, Color.Black);
 
         public static PlotConfig Line(Color col, params double[] xy)
         {
-            return new PlotConfig(new ArrayPlotData(xy), new PenConfig(col, EDashing.Solid),
-                PlotConfig.ELineType.Line, PlotConfig.EPointType.None, Off, Off, null);
+            return Plot(col, EDashing.Solid, PlotConfig.ELineType.Line, PlotConfig.EPointType.None, Off, xy);
+        }
+
+        public static PlotConfig Plot(Color col, EDashing dashing, PlotConfig.ELineType lt, PlotConfig.EPointType pt,
+            WarningLimit wlUpper, params double[] xy)
+        {
+            return new PlotConfig(new ArrayPlotData(xy), new PenConfig(col, dashing), lt, pt, wlUpper, Off, null);
+        }
+
+        // A sheet as a caller builds it: x and y axis from (50,150), 100 pixels long, x range 0..10,
+        // one diagram with the given plots, axes scaled.
+        public static PlotSheet Sheet(IDisplayDriver driver, params PlotConfig[] pcs)
+        {
+            PlotAxis aX = new PlotAxis(new PlotAxisConfig(PlotAxisConfig.EType.Horz), new Vector2(50, 150), 100, driver);
+            PlotAxis aY = new PlotAxis(YAxis(), new Vector2(50, 150), 100, driver);
+            PlotDiagram d = new PlotDiagram(new PlotDiagramConfig(), aX, aY, driver, true);
+            foreach (PlotConfig pc in pcs)
+            {
+                d.AddPlot(pc);
+            }
+            PlotSheet ps = new PlotSheet(new Vector2(200, 200), new YAutoScaler(new Interval(0, 10)), driver, true);
+            ps.AddAxis(aX);
+            ps.AddAxis(aY);
+            ps.AddDiagram(d);
+            ps.ScaleAxes();
+            return ps;
         }
 
         public static PlotAxisConfig YAxis()
