@@ -72,8 +72,8 @@ namespace FPlot.Tests
             Assert.Equal(3, c.NumPlots);
         }
 
-        [Fact]
-        public void MixedChannelPutsPlotsIntoTheGivenDiagrams()
+        // Mixed channel: two diagrams, the first with two plots, the second with one
+        static FPlotControl Mixed()
         {
             FPlotControl c = TestData.NewControl(400, 400);
             c.MixedChannel = true;
@@ -81,7 +81,14 @@ namespace FPlot.Tests
             c.AddDiagram(TestData.YAxis(), new PlotDiagramConfig());
             c.AddPlot(TestData.Line(Color.Red, 0, 0, 1, 1), 0);
             c.AddPlot(TestData.Line(Color.Blue, 0, 0, 1, 1), 1);
-            c.AddPlot(TestData.Line(Color.Green, 0, 0, 1, 1), 0);
+            c.AddPlot(TestData.Line(Color.Green, 0, 100, 1, 200), 0);
+            return c;
+        }
+
+        [Fact]
+        public void MixedChannelPutsPlotsIntoTheGivenDiagrams()
+        {
+            FPlotControl c = Mixed();
 
             Assert.Equal(2, c.NumDiagrams);
             Assert.Equal(3, c.NumPlots);
@@ -94,13 +101,7 @@ namespace FPlot.Tests
         {
             foreach (bool bThroughSingle in new[] { false, true })
             {
-                FPlotControl c = TestData.NewControl(400, 400);
-                c.MixedChannel = true;
-                c.AddDiagram(TestData.YAxis(), new PlotDiagramConfig());
-                c.AddDiagram(TestData.YAxis(), new PlotDiagramConfig());
-                c.AddPlot(TestData.Line(Color.Red, 0, 0, 1, 1), 0);
-                c.AddPlot(TestData.Line(Color.Green, 0, 100, 1, 200), 0);
-                c.AddPlot(TestData.Line(Color.Blue, 0, 0, 1, 1), 1);
+                FPlotControl c = Mixed();
 
                 if (bThroughSingle)
                 {
