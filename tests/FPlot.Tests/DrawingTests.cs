@@ -135,8 +135,8 @@ namespace FPlot.Tests
             Assert.Equal(3, iRedraws);
 
             Assert.Equal(new Vector2(60, 100), rc.lines[0].Item3);
-            Assert.Equal(Color.DarkGray.ToArgb(), rc.polys[0].Item1.ToArgb());
-            Assert.Equal(Color.Black.ToArgb(), rc.polys[1].Item1.ToArgb());
+            Assert.Equal(Color.DarkGray.ToArgb(), rc.fills[0].ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), rc.fills[1].ToArgb());
             Assert.Equal(Color.Red.ToArgb(), pen.Color.ToArgb());
         }
     }

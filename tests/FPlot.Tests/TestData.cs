@@ -52,12 +52,12 @@ namespace FPlot.Tests
     }
 
     /// <summary>
-    /// A draw context of the tests that records lines, fills and texts instead of drawing them.
+    /// A draw context of the tests that records lines, polygon fill colours and texts instead of drawing them.
     /// </summary>
     class RecordingContext : IDrawContext
     {
         public List<Tuple<Color, Vector2, Vector2>> lines = new List<Tuple<Color, Vector2, Vector2>>();
-        public List<Tuple<Color, Vector2[]>> polys = new List<Tuple<Color, Vector2[]>>();
+        public List<Color> fills = new List<Color>();
         public List<string> texts = new List<string>();
         private Rect m_rClip = new Rect(new Vector2(-1e6, -1e6), new Vector2(2e6, 2e6));
 
@@ -66,7 +66,7 @@ namespace FPlot.Tests
         public Vector2 GetTextSize(string stText, IFont font) { return new Vector2(10, 10); }
         public void DrawText(string stText, Vector2 p, IFont font, IBrush brush) { texts.Add(stText); }
         public void FillRect(IBrush brush, Rect r) { }
-        public void FillPoly(IBrush brush, IList<Vector2> points) { polys.Add(Tuple.Create(brush.Color, new List<Vector2>(points).ToArray())); }
+        public void FillPoly(IBrush brush, IList<Vector2> points) { fills.Add(brush.Color); }
         public void DrawPoly(IPen pen, IList<Vector2> points) { }
         public void SetClipRect(Rect rClip) { m_rClip = rClip; }
         public Rect GetClipRect() { return m_rClip; }
