@@ -216,8 +216,8 @@ namespace PELTELOR.ElreVia.FPlot
         {
             Vector2[][] aMPoints = new Vector2[2][];
 
-            // Both buffers have the same length, p1 plus p2 points, which the whole-array copy for
-            // a zero-length edge relies on.
+            // A concave polygon gains a point for every tooth across an edge. Each source edge adds
+            // at most two points, so before a pass the output buffer grows to twice the input count.
             aMPoints[0] = new Vector2[p1.NumPoints + p2.NumPoints];
             aMPoints[1] = new Vector2[p1.NumPoints + p2.NumPoints];
             int iNumInPts = p1.NumPoints;
@@ -236,6 +236,10 @@ namespace PELTELOR.ElreVia.FPlot
                 int iEndPointIndex2 = (i + 1) % iNumPorts2;
                 Vector2 vDest2 = vPorts2[iEndPointIndex2];
                 int iNumOutPts;
+                if (aMPoints[1 - iBufferIn].Length < 2 * iNumInPts)
+                {
+                    aMPoints[1 - iBufferIn] = new Vector2[2 * iNumInPts];
+                }
 
                 IntersectWithHalfPlane(vPSource2, vDest2, aMPoints[iBufferIn], iNumInPts, aMPoints[1 - iBufferIn], out iNumOutPts);
                 if (iNumOutPts < 3)
@@ -268,7 +272,7 @@ namespace PELTELOR.ElreVia.FPlot
             // A zero-length clip edge has no normal, so the polygon passes through unchanged.
             if (vLine.Length() == 0.0)
             {
-                polySrc.CopyTo(polyDst, 0);
+                Array.Copy(polySrc, polyDst, iNumPointsSrc);
                 iNumPointsDst = iNumPointsSrc;
             }
             else

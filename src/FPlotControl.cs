@@ -581,9 +581,19 @@ namespace PELTELOR.ElreVia.FPlot
 			}
 		}
 
+		// the y axis of the diagram that holds the plot; plots count in diagram order, as in SelectPlot
 		public PlotAxis GetYAxis(int iPlot)
 		{
-			return m_ps.Diagrams[iPlot].AxisY;
+			int i = 0;
+			foreach (PlotDiagram d in m_ps.Diagrams)
+			{
+				i += d.Plots.Count();
+				if (i > iPlot)
+				{
+					return d.AxisY;
+				}
+			}
+			throw new ArgumentOutOfRangeException("iPlot");
 		}
 
 		// DRAWING

@@ -154,6 +154,7 @@ namespace PELTELOR.ElreVia.FPlot
 
       if (m_cfg.fntLabel != null)
       {
+        DisposeIfNonZero(ref m_font);
         m_font = m_driver.CreateFont(m_cfg.fntLabel);
       }
     }
@@ -261,11 +262,12 @@ namespace PELTELOR.ElreVia.FPlot
         // at the moment theres no major tick mark on the axis, but maybe some minor ones
         if (sclMinor != null)
         {
-          var minors = (int)Math.Max(0, Math.Min(100, Math.Floor(MaxVal / dMinorTickDist) - Math.Ceiling(MinVal / dMinorTickDist)));
+          var minors = (int)Math.Max(0, Math.Min(100, 1 + Math.Floor(MaxVal / dMinorTickDist) - Math.Ceiling(MinVal / dMinorTickDist)));
           if (minors > 0)
           {
-            double tStart = Math.Ceiling(MinVal / dMinorTickDist) * dMinorTickDist;
-            DrawMinorMarks(ctx, tStart, -dMinorTickDist, minors, vDelta, vTickDir, diagrams);
+            // one step below the first minor mark in range, as DrawMinorMarks starts one step on
+            double tStart = (Math.Ceiling(MinVal / dMinorTickDist) - 1) * dMinorTickDist;
+            DrawMinorMarks(ctx, tStart, dMinorTickDist, minors, vDelta, vTickDir, diagrams);
           }
         }
       }

@@ -94,7 +94,7 @@ namespace PELTELOR.ElreVia.FPlot
     }
 
     // get rect of this diagram
-    public Vector2 MinCorner { get { return new Vector2(Math.Min(m_aX.Pos.x, m_aX.Pos.x + m_aY.Delta.x), Math.Min(m_aY.Pos.y, m_aY.Pos.y + m_aY.Delta.y)); } } // point of the diagram closest to the origin
+    public Vector2 MinCorner { get { return new Vector2(Math.Min(m_aX.Pos.x, m_aX.Pos.x + m_aX.Delta.x), Math.Min(m_aY.Pos.y, m_aY.Pos.y + m_aY.Delta.y)); } } // point of the diagram closest to the origin
     public Vector2 Size      { get { return new Vector2(m_aX.Length,m_aY.Length); } }
 
     public PlotAxis AxisX { get { return m_aX; } }

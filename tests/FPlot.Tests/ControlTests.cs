@@ -52,6 +52,7 @@ namespace FPlot.Tests
             // YAutoScaler: the data's y range with a margin of 5 % on each side
             Assert.Equal(-0.5, c.YAxisCommon.MinVal, 9);
             Assert.Equal(10.5, c.YAxisCommon.MaxVal, 9);
+            Assert.Same(c.YAxisCommon, c.GetYAxis(1));
         }
 
         [Fact]
@@ -93,6 +94,8 @@ namespace FPlot.Tests
             Assert.Equal(2, c.NumDiagrams);
             Assert.Equal(3, c.NumPlots);
             Assert.Equal(2, c.GetDiagram(0).Plots.Count());
+            // plots count in diagram order: the second one is the green plot of diagram 0
+            Assert.Same(c.GetDiagram(0).AxisY, c.GetYAxis(1));
             Assert.False(TestData.Rect(c.GetDiagram(0)).IntersectsWith(TestData.Rect(c.GetDiagram(1))));
         }
 
@@ -102,6 +105,7 @@ namespace FPlot.Tests
             foreach (bool bThroughSingle in new[] { false, true })
             {
                 FPlotControl c = Mixed();
+                c.AddDiagram(TestData.YAxis(), new PlotDiagramConfig());
 
                 if (bThroughSingle)
                 {

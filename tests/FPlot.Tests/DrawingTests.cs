@@ -86,6 +86,16 @@ namespace FPlot.Tests
 
             Assert.Equal("0 2.5 5 7.5 10", string.Join(" ", rc.texts));
             Assert.Equal(4 * 4, rc.lines.Count(t => t.Item1.ToArgb() == Color.Blue.ToArgb()));
+
+            // a range between two major tick marks shows the minor tick marks inside it
+            ac.dTickMarkFixedDistance = 10;
+            a.SetConfig(ac);
+            a.SetRange(new Interval(11, 19));
+            rc = new RecordingContext();
+            a.DrawTickMarksAndGrid(rc, new PlotDiagram[0]);
+
+            Assert.Equal(new double[] { 12, 14, 16, 18 }, rc.lines.Where(t => t.Item1.ToArgb() == Color.Blue.ToArgb())
+                .Select(t => Math.Round(a.GlobalToAxis(t.Item2), 9)));
         }
 
         [Fact]

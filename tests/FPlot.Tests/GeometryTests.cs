@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using PELTELOR.ElreVia.FPlot;
 using Xunit;
@@ -59,6 +60,22 @@ namespace FPlot.Tests
             Vector2[] a = pc.Value.Points.Take(pc.Value.NumPoints).OrderBy(v => v.x).ThenBy(v => v.y).ToArray();
             Assert.Equal(new[] { V(0, 10), V(0, 50), V(20, 10), V(20, 50) }, a);
             Assert.Null(Clipping.ClipPolyWithRect(s_r, new Polygon(new[] { V(-20, 10), V(-20, 50), V(-10, 50) }, 3)));
+
+            // a comb whose six teeth cross the top edge: each tooth gives two points for its tip
+            List<Vector2> comb = new List<Vector2> { V(5, 80) };
+            for (int k = 0; k != 6; ++k)
+            {
+                comb.Add(V(10 + 15 * k, 20));
+                comb.Add(V(15 + 15 * k, -10));
+            }
+            comb.Add(V(95, 20));
+            comb.Add(V(95, 80));
+
+            pc = Clipping.ClipPolyWithRect(s_r, new Polygon(comb, comb.Count));
+
+            Assert.Equal(comb.Count + 6, pc.Value.NumPoints);
+            Assert.Equal(12, pc.Value.Points.Take(pc.Value.NumPoints).Count(v => v.y == 0));
+            Assert.DoesNotContain(pc.Value.Points.Take(pc.Value.NumPoints), v => v.y < 0);
         }
 
         [Fact]
