@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.FPlot
                 Vector2 vCur = pd.Get(i);
                 Vector2 vCurSheet = tAxes.ApplyToPoint(vCur);
 
-                if ((vCurSheet - vLast).Length() >= 4.0 || i + 1 >= iCount)
+                if ((vCurSheet - vLast).Length() >= PLOT_CONST.MIN_DIST || i + 1 >= iCount)
                 {
                     ctx.DrawLine(m_pen, vLast, vCurSheet);
                     m_spd.DrawSamplePoint(ctx, vCurSheet, colCur);

@@ -98,7 +98,7 @@ namespace PELTELOR.ElreVia.FPlot
                 Vector2 vCur = pd.Get(i);
                 vCurSheet = tAxes.ApplyToPoint(vCur);
 
-                if ((vLast - vCurSheet).Length() >= 4.0 || i + 1 >= iCount)
+                if ((vLast - vCurSheet).Length() >= PLOT_CONST.MIN_DIST || i + 1 >= iCount)
                 {
                     colCur = Plot.GetCol(vCur.y, cfg);
                     m_spd.DrawSamplePoint(ctx, vCurSheet, colCur);

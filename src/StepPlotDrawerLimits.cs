@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.FPlot
                 Vector2 vCur = pd.Get(i);
                 Vector2 vCurSheet = tAxes.ApplyToPoint(vCur);
                     
-                if (!((vCurSheet - vLastSheet).Length() < 4.0) || i + 1 >= iCount)
+                if (!((vCurSheet - vLastSheet).Length() < PLOT_CONST.MIN_DIST) || i + 1 >= iCount)
                 {
                     EWarningRegion wrCur = Plot.GetRegion(vCur.y, cfg);
                     Vector2 v2Sheet = new Vector2(vCurSheet.x, vLastSheet.y);

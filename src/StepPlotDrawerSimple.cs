@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.FPlot
                 Vector2 vCur = tAxes.ApplyToPoint(pd.Get(i));
                 Vector2 vCurSheet = vCur;
                     
-                if ((vCurSheet - vLast).Length() >= 4.0 || i + 1 >= iCount)
+                if ((vCurSheet - vLast).Length() >= PLOT_CONST.MIN_DIST || i + 1 >= iCount)
                 {
                     Vector2 v2 = new Vector2(vCurSheet.x, vLast.y);
                     ctx.DrawLine(m_pen, vLast, v2);
