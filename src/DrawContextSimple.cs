@@ -305,7 +305,7 @@ namespace PELTELOR.ElreVia.FPlot
         {
             Debug.Assert(iX1 < iX2);
             uint pixel = (uint)pen.Color.ToArgb();
-            double dm = (double)(iY2 - iY1) / (double)(iX2 - iX1);
+            double dm = (double)(iY2 - iY1) / (iX2 - iX1);
             
             Debug.Assert(-1.0 <= dm && dm <= 1.0);
             uint[] pixelData = m_pixelData;
@@ -330,7 +330,7 @@ namespace PELTELOR.ElreVia.FPlot
         {
             Debug.Assert(iY1 < iY2);
             uint pixel = (uint)pen.Color.ToArgb();
-            double dm = (double)(iX2 - iX1) / (double)(iY2 - iY1);
+            double dm = (double)(iX2 - iX1) / (iY2 - iY1);
             Debug.Assert(-1.0 <= dm && dm <= 1.0);
 
             uint[] pixelData = m_pixelData;
@@ -578,7 +578,7 @@ namespace PELTELOR.ElreVia.FPlot
                     Swap(ref y1, ref y2);
                 }
 
-                double dSlope = (double)(x2 - x1) / (double)(y2 - y1);
+                double dSlope = (double)(x2 - x1) / (y2 - y1);
                 // Row iy gets x1 + (iy - y1)·slope - iDir·slope/2, rounded. Example: (0,0)->(4,2)
                 // has slope 2 and iDir 1, so rows 0, 1 and 2 get 0, 1 and 3.
                 double dX = x1 - iDir * dSlope / 2;

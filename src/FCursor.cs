@@ -63,8 +63,7 @@ namespace PELTELOR.ElreVia.FPlot
     {
       int xLow, xHigh;
 
-      Vector2 axisPos = m_aX.Pos;
-      xLow = (int)Math.Ceiling( axisPos.x );
+      xLow = (int)Math.Ceiling( m_aX.Pos.x );
       xHigh = (int)Math.Floor( m_aX.Pos.x + m_aX.Length );
       m_iXCoordinate = Math.Min( Math.Max( iXCoordinate, xLow ), xHigh );
     }

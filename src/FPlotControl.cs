@@ -771,7 +771,7 @@ namespace PELTELOR.ElreVia.FPlot
 			int retVal = 0;
 			for (int i = 0; i < diag; i++)
 			{
-				retVal += m_ps.Diagrams[i].Plots.Count<Plot>();
+				retVal += m_ps.Diagrams[i].Plots.Count();
 			}
 			return retVal;
 		}

@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.FPlot
         {
             get
             {
-                return (FontStyleFlags)(ushort)m_font.Style;
+                return (FontStyleFlags)m_font.Style;
             }
         }
     }

@@ -56,8 +56,7 @@ namespace PELTELOR.ElreVia.FPlot
 
             for (i = 1; i != iCount; ++i)
             {
-                Vector2 vCur = tAxes.ApplyToPoint(pd.Get(i));
-                Vector2 vCurSheet = vCur;
+                Vector2 vCurSheet = tAxes.ApplyToPoint(pd.Get(i));
                     
                 if ((vCurSheet - vLast).Length() >= PLOT_CONST.MIN_DIST || i + 1 >= iCount)
                 {
