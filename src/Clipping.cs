@@ -24,16 +24,16 @@ namespace PELTELOR.ElreVia.FPlot
         /// </summary>
         public static Rect? ClipRectWithRect(Rect rClip, Rect r)
         {
-            Vector2 v2D = new Vector2(MaxV(rClip.UpperLeft, r.UpperLeft));
-            Vector2 vLD2 = new Vector2(MinV(rClip.LowerRight, r.LowerRight));
+            Vector2 vUpperLeft = MaxV(rClip.UpperLeft, r.UpperLeft);
+            Vector2 vLowerRight = MinV(rClip.LowerRight, r.LowerRight);
             
             // The corners cross only when the rectangles do not overlap on some axis.
-            if (v2D.x > vLD2.x || v2D.y > vLD2.y)
+            if (vUpperLeft.x > vLowerRight.x || vUpperLeft.y > vLowerRight.y)
             {
                 return null;
             }
             
-            return new Rect(v2D, vLD2 - v2D);
+            return new Rect(vUpperLeft, vLowerRight - vUpperLeft);
         }
 
         /// <summary>
@@ -228,13 +228,13 @@ namespace PELTELOR.ElreVia.FPlot
                 aMPoints[0][i] = p1.Points[i];
             }
 
-            int iNumPorts2 = p2.NumPoints;
-            IList<Vector2> vPorts2 = p2.Points;
-            Vector2 vPSource2 = vPorts2[0];
-            for (int i = 0; i != iNumPorts2; i++)
+            int iNumPoints2 = p2.NumPoints;
+            IList<Vector2> vPoints2 = p2.Points;
+            Vector2 vPSource2 = vPoints2[0];
+            for (int i = 0; i != iNumPoints2; i++)
             {
-                int iEndPointIndex2 = (i + 1) % iNumPorts2;
-                Vector2 vDest2 = vPorts2[iEndPointIndex2];
+                int iEndPointIndex2 = (i + 1) % iNumPoints2;
+                Vector2 vDest2 = vPoints2[iEndPointIndex2];
                 int iNumOutPts;
                 if (aMPoints[1 - iBufferIn].Length < 2 * iNumInPts)
                 {

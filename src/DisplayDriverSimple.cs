@@ -12,20 +12,20 @@ namespace PELTELOR.ElreVia.FPlot
     {
         private int m_iWidth;
         private int m_iHeight;
-        FrameBuffer m_uib;
+        FrameBuffer m_frameBuffer;
 
         public DisplayDriverSimple()
         {
             m_iWidth = 0;
             m_iHeight = 0;
-            m_uib = null;
+            m_frameBuffer = null;
         }
 
         public void Dispose()
         {
-            if (m_uib != null)
+            if (m_frameBuffer != null)
             {
-                m_uib = null;
+                m_frameBuffer = null;
             }
         }
 
@@ -40,14 +40,14 @@ namespace PELTELOR.ElreVia.FPlot
             {
                 // A width or height of zero or less makes FrameBuffer throw ArgumentException,
                 // which is not caught here.
-                if (m_uib == null || iWidth != m_iWidth || iHeight != m_iHeight)
+                if (m_frameBuffer == null || iWidth != m_iWidth || iHeight != m_iHeight)
                 {
-                    m_uib = new FrameBuffer(iWidth, iHeight);
+                    m_frameBuffer = new FrameBuffer(iWidth, iHeight);
                     m_iWidth = iWidth;
                     m_iHeight = iHeight;
                 }
 
-                return new DrawContextSimple(m_uib, g);
+                return new DrawContextSimple(m_frameBuffer, g);
             }
             catch (OutOfMemoryException)
             {

@@ -17,10 +17,10 @@ namespace PELTELOR.ElreVia.FPlot
 {
     internal class DrawContextSimple : IDrawContext
     {
-        FrameBuffer m_uib;
+        FrameBuffer m_frameBuffer;
         Graphics m_graphics;
         /// <summary>
-        /// Cached from m_uib; this context and the FrameBuffer share the same array.
+        /// Cached from m_frameBuffer; this context and the FrameBuffer share the same array.
         /// </summary>
         uint[] m_pixelData;
         int m_iWidth;
@@ -49,13 +49,13 @@ namespace PELTELOR.ElreVia.FPlot
         private const int MOD_DOT = 2;
         private const int THRESH_DOT = 1;
 
-        public DrawContextSimple(FrameBuffer uib, Graphics g)
+        public DrawContextSimple(FrameBuffer frameBuffer, Graphics g)
         {
-            m_uib = uib;
+            m_frameBuffer = frameBuffer;
             m_graphics = g;
 
-            m_pixelData = m_uib.m_pixelData;
-            m_iWidth = m_uib.Width;
+            m_pixelData = m_frameBuffer.m_pixelData;
+            m_iWidth = m_frameBuffer.Width;
             
             m_rClip = MaxClipRect;
 
@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.FPlot
             get
             {
                 // The corners are inclusive last pixels: a 100x50 buffer gives (0,0) and (99,49).
-                return new Rect(new Vector2(0, 0), new Vector2(m_iWidth - 1, m_uib.Height - 1));
+                return new Rect(new Vector2(0, 0), new Vector2(m_iWidth - 1, m_frameBuffer.Height - 1));
             }
         }
 
@@ -76,7 +76,7 @@ namespace PELTELOR.ElreVia.FPlot
         {
             // The order matters: the buffer is copied out first so queued text draws over the
             // pixels, and m_brush is disposed only after the queued actions that use it.
-            m_uib.EndDrawing(m_graphics);
+            m_frameBuffer.EndDrawing(m_graphics);
             foreach (Proc p in m_postProc)
             {   
                 p();
@@ -93,9 +93,9 @@ namespace PELTELOR.ElreVia.FPlot
         {
             uint pixel = (uint)col.ToArgb();
             uint[] pixelData = m_pixelData;
-            for (int i = pixelData.Length, e = 0; e != i; e++)
+            for (int iLength = pixelData.Length, i = 0; i != iLength; i++)
             {
-                pixelData[e] = pixel;
+                pixelData[i] = pixel;
             }
         }
 
@@ -410,13 +410,13 @@ namespace PELTELOR.ElreVia.FPlot
         /// </summary>
         private void FillRectI(Color col, Rect r)
         {
-            Vector2 v2D = r.UpperLeft;
-            Vector2 vRD2 = r.LowerRight;
+            Vector2 vUpperLeft = r.UpperLeft;
+            Vector2 vLowerRight = r.LowerRight;
 
-            uint dxBegin = Convert.ToUInt32(v2D.x);
-            uint dxEnd = Convert.ToUInt32(vRD2.x);
-            uint dyBegin = Convert.ToUInt32(v2D.y);
-            uint dyEnd = Convert.ToUInt32(vRD2.y);
+            uint dxBegin = Convert.ToUInt32(vUpperLeft.x);
+            uint dxEnd = Convert.ToUInt32(vLowerRight.x);
+            uint dyBegin = Convert.ToUInt32(vUpperLeft.y);
+            uint dyEnd = Convert.ToUInt32(vLowerRight.y);
             Debug.Assert(dxBegin <= dxEnd);
             Debug.Assert(dyBegin <= dyEnd);
             uint pixel = (uint)col.ToArgb();
@@ -450,8 +450,8 @@ namespace PELTELOR.ElreVia.FPlot
                 uint pixel = (uint)brush.Color.ToArgb();
                 uint[] pixelData = m_pixelData;
                 int iWidth = m_iWidth;
-                int[] xStart = m_uib.m_XStart;
-                int[] xEnd = m_uib.m_XEnd;
+                int[] xStart = m_frameBuffer.m_XStart;
+                int[] xEnd = m_frameBuffer.m_XEnd;
 
                 double dYStart;
                 double dYEnd;
