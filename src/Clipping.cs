@@ -105,7 +105,7 @@ namespace PELTELOR.ElreVia.FPlot
         }
 
         /// <summary>
-        /// Clips a line accorinding to the clipping region. s and d contain the clipped coordinates
+        /// Clips a line according to the clipping region. s and d contain the clipped coordinates
         /// on return, if the return value is TRUE
         /// </summary>
         /// <param name="r"></param>

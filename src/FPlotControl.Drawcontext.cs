@@ -7,7 +7,7 @@ using System.Diagnostics;
 namespace PELTELOR.ElreVia.FPlot
 {
 	//-------------------------------------------------------------------------
-	// DrawContexWinForms
+	// DrawContextWinForms
 
 	public class DrawContextWinForms : IDrawContext
 	{

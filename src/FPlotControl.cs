@@ -605,9 +605,9 @@ namespace PELTELOR.ElreVia.FPlot
 			DrawVLine(g, 0, m_aX, pen, dX);
 		}
 
-		// generic verallgemeinerte version of the same function,
+		// generic version of the same function,
 		// may be used with two or more instances of FPlotControl
-		// in this case, the value iBorderTop is the DimB_Height of
+		// in this case, the value iBorderTop is the top of
 		// the first FPlotControl
 		public static void DrawVLine(System.Drawing.Graphics g, int iBorderTop, PlotAxis aX, Pen pen, double dX)
 		{
@@ -651,7 +651,7 @@ namespace PELTELOR.ElreVia.FPlot
 			int iH = this.ClientSize.Height;
 
 			// timing problem: also no layout, if plot wouldn't be visible at all
-			if (iW <= m_iBorderLeft || iW < m_iBorderLeft)
+			if (iW <= m_iBorderLeft)
 			{
 				return;
 			}
@@ -699,7 +699,7 @@ namespace PELTELOR.ElreVia.FPlot
 
 			// x-axis: also used in single channel mode
 			m_aX.SetPos(new Vector2(m_iBorderLeft, iH - BORDER_BOTTOM));
-			m_aX.SetLength(Math.Max(0, iW - (m_iBorderLeft + 1))); // workaround: +1 because of AxisAny (otherwise out of )
+			m_aX.SetLength(Math.Max(0, iW - (m_iBorderLeft + 1))); // workaround: +1 so that the axis ends inside the control
 
 			Invalidate(); // OnPaint(...)
 		}

@@ -358,7 +358,7 @@ namespace PELTELOR.ElreVia.FPlot
     private void DrawMinorMarks(IDrawContext ctx, double dTMark, double dDistMinor, int iNumMarks, 
       Vector2 vDelta, Vector2 vTickDir, IEnumerable<PlotDiagram> diagrams)
     {
-      // Lenght of a minor tick mark.
+      // Length of a minor tick mark.
       double dMinorLength = m_cfg.sclMinor.dTickMarkLength;
 
       // only draw minor if distance is big enough on the screen
